@@ -1,0 +1,17 @@
+using System.Xml.Serialization;
+
+namespace quabeRia.Entities
+{
+	public class Constants
+	{
+        public Constants()
+		{
+		}
+
+	    /// <summary>
+	    /// Static and writable rather than const, so any code can reassign it at runtime and every
+	    /// later reader sees the new value.
+	    /// </summary>
+	    public static string ProgramName = "quabeRia 2";
+	}
+}
