@@ -433,7 +433,7 @@ namespace quabeRia.Model
                     return false;
                 }
             }
-            else if (type == DatabaseConnectionType.Builtin)
+            else if (type == DatabaseConnectionType.BuiltIn)
             {
                 try
                 {
@@ -530,7 +530,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     break;
                 case DatabaseConnectionType.SqlServer:
@@ -640,7 +640,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     break;
                 case DatabaseConnectionType.SqlServer:
@@ -686,7 +686,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     commands_ = commandsToV21;
                     break;
@@ -730,7 +730,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     break;
                 case DatabaseConnectionType.SqlServer:
@@ -772,7 +772,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     break;
                 case DatabaseConnectionType.SqlServer:
@@ -815,7 +815,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     commands = commandsToV24;
                     break;
@@ -860,7 +860,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     commands = commandsToV25;
                     break;
@@ -905,7 +905,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     commands = commandsToV26;
                     break;
@@ -950,7 +950,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     commands = commandsToV27;
                     break;
@@ -995,7 +995,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     commands = commandsToV28;
                     break;
@@ -1040,7 +1040,7 @@ IF NOT EXISTS ( SELECT  *
 
             switch (type)
             {
-                case DatabaseConnectionType.Builtin:
+                case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
                     commands = commandsToV29;
                     break;
@@ -1086,7 +1086,7 @@ IF NOT EXISTS ( SELECT  *
         {
             Configuration config = Configurator.Configurator.GetCurrentConfiguration();
 
-            if (config.DatabaseConnectionType != DatabaseConnectionType.Builtin)
+            if (config.DatabaseConnectionType != DatabaseConnectionType.BuiltIn)
             {
                 throw new System.InvalidOperationException(
                     "BackupDataBase method only works for builtin mdf database");

@@ -84,17 +84,17 @@ namespace quabeRia.Model
         }
 
         /// <summary>
-        /// Win1250 and any unrecognised code page return the text unchanged.
+        /// Default and any unrecognised code page return the text unchanged.
         /// </summary>
         private string ChangeEncoding(string polishiChar)
         {
             string value;
             switch (currentCodePage)
             {
-                case CodePage.Win1250:
+                case CodePage.Default:
                     value = polishiChar;
                     break;
-                case CodePage.Mazowia:
+                case CodePage.Mazovia:
                     value = Mazowia.MazToWin(polishiChar);
                     break;
                 case CodePage.Latin:

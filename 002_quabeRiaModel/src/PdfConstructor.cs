@@ -82,6 +82,7 @@ namespace quabeRia.Model
             // The stamper must close before the reader and before the file is returned, or the PDF
             // is incomplete.
             pdfStmpr.Close();
+            fs.Close();
             pdfRdr.Close();
 
             return new FileInfo(tempFileName);

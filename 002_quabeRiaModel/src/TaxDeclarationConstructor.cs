@@ -21,14 +21,14 @@ namespace quabeRia.Model
 
             taxDeclaration.TaxDeclarationType = taxDeclarationForm.Type.Type;
             taxDeclaration.CustomName = customName;
-            // Forms processed online go to Wyslane, others to Wykonane.
+            // Forms processed online go to Sent, others to Imported.
             if (taxDeclarationForm.Type.SupportedForOnlineProcessing)
             {
-                taxDeclaration.Folder = Folder.Wyslane;
+                taxDeclaration.Folder = Folder.Sent;
             }
             else
             {
-                taxDeclaration.Folder = Folder.Wykonane;
+                taxDeclaration.Folder = Folder.Imported;
             }
             // Local time, not UTC.
             taxDeclaration.ImportDate = DateTime.Now;

@@ -86,7 +86,7 @@ namespace quabeRia.Model
 
 				td.SignTaxDeclaration = signedDocument;
 				td.SignDate = DateTime.Now;
-				td.Folder = Folder.ToSend;
+				td.Folder = Folder.Signed;
 				td.CertyficateSerialNumber = certyficate.SerialNumber;
 				td.SignerFullName = certyficate.SubjectName.Name;
 				_repository.UpdateTaxDeclaration(td);
@@ -105,27 +105,27 @@ namespace quabeRia.Model
 				throw new InvalidLicenseException();
 			}
 			#endregion // security
-			if (taxDeclaration.Folder != Folder.ToSend)
+			if (taxDeclaration.Folder != Folder.Signed)
 			{
 				throw new Exception("Można wysłać tylko podpisaną deklarację");
 			}
 			// The folder and SendDate change only after the proxy call returns; if sending throws,
-			// the declaration stays in ToSend.
+			// the declaration stays in Signed.
 			_financeDepartmentProxy.Send(taxDeclaration);
-			taxDeclaration.Folder = Folder.SendedToFirma;
+			taxDeclaration.Folder = Folder.Sent;
 			taxDeclaration.SendDate = DateTime.Now;
 			_repository.UpdateTaxDeclaration(taxDeclaration);
 		}
 
 		/// <summary>
 		/// PreviousFolder records where the item came from so RestoreFromBin can put it back;
-		/// moving to the bin twice overwrites it with RecycleBin.
+		/// moving to the bin twice overwrites it with Bin.
 		/// </summary>
 		public void MoveToBin(int id)
 		{
 			TaxDeclaration td = _repository.GetTaxDeclarationById(id);
 			td.PreviousFolder = td.Folder;
-			td.Folder = Folder.RecycleBin;
+			td.Folder = Folder.Bin;
 			_repository.UpdateTaxDeclaration(td);
 		}
 
@@ -154,7 +154,7 @@ namespace quabeRia.Model
 		public void Delete(int id)
 		{
 			TaxDeclaration td = _repository.GetTaxDeclarationById(id);
-			if (td.Folder != Folder.RecycleBin)
+			if (td.Folder != Folder.Bin)
 			{
 				throw new Exception("Można usunąć tylko deklarację z folderu 'Kosz'");
 			}
@@ -164,7 +164,7 @@ namespace quabeRia.Model
 		public void MoveToArchive(int id)
 		{
 			TaxDeclaration td = _repository.GetTaxDeclarationById(id);
-			if (td.Folder != Folder.ConfirmedAcceptedToTaxOffice)
+			if (td.Folder != Folder.Configmed)
 			{
 				throw new Exception("Można archiwizować tylko poprawne deklaracje z folderu 'Do zaimportowania'");
 			}
@@ -184,7 +184,7 @@ namespace quabeRia.Model
 			}
 			else
 			{
-				td.Folder = Folder.Recover;
+				td.Folder = Folder.Drafts;
 				_repository.UpdateTaxDeclaration(td);
 			}
 		}
@@ -196,7 +196,7 @@ namespace quabeRia.Model
 		public void MoveToImported(int id)
 		{
 			TaxDeclaration td = _repository.GetTaxDeclarationById(id);
-			if (td.Folder != Folder.Rejected && td.Folder != Folder.Recover && td.Folder != Folder.ToSend)
+			if (td.Folder != Folder.Error && td.Folder != Folder.Drafts && td.Folder != Folder.Signed)
 			{
 				throw new Exception("Można importować tylko deklaracje z folderu 'Archiwum' i 'Do odzyskania'");
 			}
@@ -223,7 +223,7 @@ namespace quabeRia.Model
 		public void CopyToImported(int id)
 		{
 			TaxDeclaration td = _repository.GetTaxDeclarationById(id);
-			if (td.Folder != Folder.ConfirmedAcceptedToTaxOffice && td.Folder != Folder.ToSend && td.Folder != Folder.Archive)
+			if (td.Folder != Folder.Configmed && td.Folder != Folder.Signed && td.Folder != Folder.Archive)
 			{
 				throw new Exception("Można importować tylko deklaracje z folderu 'Archiwum', 'Do wysłania' i 'Odrzucone'");
 			}
@@ -247,7 +247,7 @@ namespace quabeRia.Model
 		public TaxDeclaration GetDeliveryNote(int id)
 		{
 			TaxDeclaration td = _repository.GetTaxDeclarationById(id);
-			if (td.Folder != Folder.SendedToFirma)
+			if (td.Folder != Folder.Sent)
 			{
 				throw new Exception("Można otrzymac UPO tylko deklaracji z folderu 'Wysłane'");
 			}
@@ -258,7 +258,7 @@ namespace quabeRia.Model
 			_financeDepartmentProxy.CheckStatus(td);
 			if (td.StatusNumber == 200) // poprawnie przeslana
 			{
-				td.Folder = Folder.ConfirmedAcceptedToTaxOffice; // przenosi do z folderu Wysłane do folderu Poprawne
+				td.Folder = Folder.Configmed; // przenosi do z folderu Wysłane do folderu Poprawne
 				td.ConfirmDate = DateTime.Now;
 			}
 			else if (
@@ -267,7 +267,7 @@ namespace quabeRia.Model
 				td.StatusNumber == 101
 				)
 			{
-				td.Folder = Folder.Rejected; // przenosi do z folderu Wysłane do folderu Bledne
+				td.Folder = Folder.Error; // przenosi do z folderu Wysłane do folderu Bledne
 			}
 
 			_repository.UpdateTaxDeclaration(td);

@@ -13,5 +13,10 @@ namespace quabeRia.Entities
 	    /// later reader sees the new value.
 	    /// </summary>
 	    public static string ProgramName = "quabeRia 2";
+
+	    /// <summary>
+	    /// Name of the licence file kept in the application folder.
+	    /// </summary>
+	    public const string LicenseFileName = "Licencja.xml";
 	}
 }
