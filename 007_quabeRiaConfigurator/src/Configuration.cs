@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 using quabeRia.Entities;
 
 namespace quabeRia.Configurator
@@ -16,6 +17,17 @@ namespace quabeRia.Configurator
         public DateTime? BackupBuiltInLastRun { get; set; }
         public string DefaultCertificateThumbprint { get; set; }
         public string AcrobatPath { get; set; }
+        [XmlIgnore]
         public CodePage CodePageDBF { get; set; }
+
+        /// <summary>
+        /// CodePageDBF as it is saved: its number, which the obsolete code pages keep too.
+        /// </summary>
+        [XmlElement("CodePageDBF")]
+        public int CodePageDBFNumber
+        {
+            get { return (int)CodePageDBF; }
+            set { CodePageDBF = (CodePage)value; }
+        }
     }
 }
