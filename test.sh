@@ -4,5 +4,5 @@
 set -e
 cd "$(dirname "$0")"
 dotnet build quabeRia.sln -c Release
-runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-HOME="$(mktemp -d)" mono "$runner" tests/quabeRia.Tests/bin/Release/net48/quabeRia.Tests.dll "$@"
+cd tests/quabeRia.Tests/bin/Release/net48
+HOME="$(mktemp -d)" mono xunit.console.exe quabeRia.Tests.dll -noappdomain "$@"

@@ -84,6 +84,9 @@ namespace quabeRia.Model
                 saveFile.Delete();
             if (finalUpdateFile.Exists)
                 finalUpdateFile.Delete();
+            // Both files were written after their state was first read; Mono's MoveTo checks it.
+            downloadUpdateFile.Refresh();
+            versionFileInfo.Refresh();
             downloadUpdateFile.MoveTo(saveFile.FullName);
             versionFileInfo.MoveTo(finalUpdateFile.FullName);
 
