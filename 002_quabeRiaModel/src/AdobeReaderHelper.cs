@@ -226,15 +226,16 @@ namespace quabeRia.Model
         }
 
         /// <summary>
-        /// Maps a subkey name to a major version: "DC" gives 12, "11.0" gives 11, and a name whose
-        /// first dot-separated part is not an integer gives 0.
+        /// Maps a subkey name to a major version: "DC" in any case, as registry names are compared,
+        /// gives 12, "11.0" gives 11, and a name whose first dot-separated part is not an integer
+        /// gives 0.
         /// </summary>
         private int GetReaderVersion(string readerVersion)
         {
             int version = 0;
             try
             {
-                if (readerVersion == "DC")
+                if (string.Equals(readerVersion, "DC", StringComparison.OrdinalIgnoreCase))
                 {
                     version = 12; //maksymalna wersja rozpoznawana przez aplikację
                 }
