@@ -357,7 +357,7 @@ namespace quabeRia.Model
                     }
                 }
 
-                licensee = new Licensee(programName, clientName, clientId, licenseIndex, licencedFormTypes.ToArray(), licencedJpkPeriods.ToArray(), licencedFinancialStatementPeriods.ToArray(), licencedETwPeriods.ToArray());
+                licensee = new Licensee(clientName, programName, clientId, licenseIndex, licencedFormTypes.ToArray(), licencedJpkPeriods.ToArray(), licencedFinancialStatementPeriods.ToArray(), licencedETwPeriods.ToArray());
             }
             catch (Exception ex)
             {
