@@ -28,7 +28,7 @@ namespace System.Data.SqlServerCe
 
         public IDbTransaction BeginTransaction()
         {
-            throw new InvalidOperationException("Połączenie nie jest otwarte.");
+            throw NotOpen();
         }
 
         public IDbTransaction BeginTransaction(IsolationLevel il)
@@ -38,7 +38,7 @@ namespace System.Data.SqlServerCe
 
         public void ChangeDatabase(string databaseName)
         {
-            throw new InvalidOperationException("Połączenie nie jest otwarte.");
+            throw NotOpen();
         }
 
         public IDbCommand CreateCommand()
@@ -48,6 +48,14 @@ namespace System.Data.SqlServerCe
 
         public void Dispose()
         {
+        }
+
+        /// <summary>
+        /// A connection is never open, so whatever needs an open one fails as it would.
+        /// </summary>
+        internal static InvalidOperationException NotOpen()
+        {
+            return new InvalidOperationException("Połączenie nie jest otwarte.");
         }
     }
 
@@ -70,17 +78,17 @@ namespace System.Data.SqlServerCe
 
         public object ExecuteScalar()
         {
-            throw new InvalidOperationException("Połączenie nie jest otwarte.");
+            throw SqlCeConnection.NotOpen();
         }
 
         public int ExecuteNonQuery()
         {
-            return (int)ExecuteScalar();
+            throw SqlCeConnection.NotOpen();
         }
 
         public IDataReader ExecuteReader()
         {
-            return (IDataReader)ExecuteScalar();
+            throw SqlCeConnection.NotOpen();
         }
 
         public IDataReader ExecuteReader(CommandBehavior behavior)
