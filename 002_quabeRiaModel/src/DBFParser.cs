@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -158,7 +159,7 @@ namespace quabeRia.Model
                                 __fieldvalue = Encoding.ASCII.GetString(__stream.ReadBytes(__field.fieldsize));
                                 if (IsNumber(__fieldvalue))
                                     if (__fieldvalue.IndexOf('.') > -1)
-                                        __row[__fieldcnt] = decimal.Parse(__fieldvalue);
+                                        __row[__fieldcnt] = decimal.Parse(__fieldvalue, CultureInfo.InvariantCulture);
                                     else
                                         __row[__fieldcnt] = int.Parse(__fieldvalue);
                                 else
@@ -193,7 +194,7 @@ namespace quabeRia.Model
                             case 'F':
                                 __fieldvalue = Encoding.ASCII.GetString(__stream.ReadBytes(__field.fieldsize));
                                 if (IsNumber(__fieldvalue))
-                                    __row[__fieldcnt] = double.Parse(__fieldvalue);
+                                    __row[__fieldcnt] = double.Parse(__fieldvalue, CultureInfo.InvariantCulture);
                                 else
                                     __row[__fieldcnt] = 0.0f;
                                 break;

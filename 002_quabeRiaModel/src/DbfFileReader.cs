@@ -11,7 +11,8 @@ using quabeRia.Configurator;
 namespace quabeRia.Model
 {
     /// <summary>
-    /// Turns each DBF record into "column=value" lines, followed by a "NEXT=1" marker line.
+    /// Turns each DBF record into "column=value" lines, followed by the provider's batch separator,
+    /// so each record is one declaration.
     /// </summary>
     public class DbfFileReader : IFileReader
     {
@@ -77,7 +78,7 @@ namespace quabeRia.Model
                 }
 
                 // Marks the end of each record. A file with no rows gives an empty list.
-                stringList.Add("NEXT=1");
+                stringList.Add(TaxDeclarationDataProvider.BATCH_SEPARATOR);
             }
 
             return stringList;

@@ -34,12 +34,10 @@ namespace quabeRia.Model
 
 		/// <summary>
 		/// Parser state is reset on each call so one instance can parse several batches;
-		/// ImportErrors holds only the errors of the last call.
+		/// ImportErrors collects the errors of every call until the provider starts a new import.
 		/// </summary>
 		public TaxDeclarationData Parse(List<string> inputData)
 		{
-            ImportErrors.Clear();
-
 			_isSetName = false;
 			_isSetType = false;
 
@@ -75,9 +73,12 @@ namespace quabeRia.Model
 				}
 			}
 
-			// A missing type is reported but the data is still returned, so callers must check
-			// ImportErrors.
-			if (!_isSetType) ImportErrors.Add(TypeTagIsMissing);
+			// A batch without a type is no declaration: it is reported and null is returned.
+			if (!_isSetType)
+			{
+				ImportErrors.Add(TypeTagIsMissing);
+				return null;
+			}
 
 			return _td;
 		}

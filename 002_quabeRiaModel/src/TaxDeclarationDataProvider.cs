@@ -56,12 +56,15 @@ namespace quabeRia.Model
 		}
 
 		/// <summary>
-		/// _rawData is never cleared and the counters are never reset, so a second call parses the
-		/// earlier batches again and the counts keep growing.
+		/// One call is one import: it starts with no batches, zero counts and no earlier errors.
 		/// </summary>
 		public List<TaxDeclarationData> GetTaxDeclarationData(List<string> inputData)
 		{
 			List<TaxDeclarationData> tdList = new List<TaxDeclarationData>();
+			_rawData.Clear();
+			ValidTaxDeclarationCount = 0;
+			InvalidTaxDeclarationCount = 0;
+			_taxDeclarationDataParser.ImportErrors.Clear();
 			_inputData = inputData;
 			if (_inputData.Count > 0)
 			{
@@ -75,8 +78,8 @@ namespace quabeRia.Model
 				foreach (List<string> singleDeclarationRawData in _rawData)
 				{
 					TaxDeclarationData td = _taxDeclarationDataParser.Parse(singleDeclarationRawData);
-					// Parse as shown never returns null, so a batch with errors still counts as
-					// valid here.
+					// Parse gives null for a batch without a type; a batch with other errors still
+					// counts as valid here.
 					if (td != null)
 					{
 						ValidTaxDeclarationCount++;
@@ -143,17 +146,16 @@ namespace quabeRia.Model
 		private void RemoveRepeatedItems() 
 		{
 			// Equal neighbouring lines, such as consecutive separators, are dropped so empty
-			// batches do not appear. Remove takes out the first equal item, not necessarily the
-			// neighbour.
+			// batches do not appear. Going backwards, RemoveAt takes out the neighbour itself.
 			if (_inputData.Count > 2)
 			{
 				string[] inputArr = _inputData.ToArray();
 
-				for (int i = 1; i < inputArr.Length; i++)
+				for (int i = inputArr.Length - 1; i > 0; i--)
 				{
 					if (inputArr[i] == inputArr[i - 1])
 					{
-						_inputData.Remove(inputArr[i]);
+						_inputData.RemoveAt(i);
 					}
 				}
 			}			

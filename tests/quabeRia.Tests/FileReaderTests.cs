@@ -36,7 +36,7 @@ namespace quabeRia.Tests
 
             var lines = FileReaderFactory.GetFileReader(".dbf").GetTextFileLinesFromFile(TestPaths.Data(file)).Select(l => l.TrimEnd()).ToList();
 
-            Assert.Equal(new[] { "Typ=PIT-11", "Nazwa=" + (codePage == CodePage.Latin ? "Latin" : "Mazowsze"), "P_1=Łódź", "NEXT=1" }, lines);
+            Assert.Equal(new[] { "Typ=PIT-11", "Nazwa=" + (codePage == CodePage.Latin ? "Latin" : "Mazowsze"), "P_1=Łódź", "///" }, lines);
         }
 
         [Fact]
