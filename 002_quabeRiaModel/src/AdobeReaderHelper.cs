@@ -64,23 +64,23 @@ namespace quabeRia.Model
                 RegistryKey rootKey = OpenReaderRootKey(false);
                 RegistryKey readerKey;
 
-                // Versions 8 to 11 keep their preferences under a full path below the root key;
-                // version 12 uses the "DC" subkey. Any other version gets no key.
+                // Versions 8 to 11 keep their preferences under "N.0\Preferences" below the root
+                // key; version 12 uses the "DC" subkey. Any other version gets no key.
                 if (version == 8)
                 {
-                    readerKey = rootKey.OpenSubKey("SOFTWARE\\Adobe\\Acrobat Reader\\8.0\\Preferences");
+                    readerKey = rootKey.OpenSubKey("8.0\\Preferences");
                 }
                 else if (version == 9)
                 {
-                    readerKey = rootKey.OpenSubKey("SOFTWARE\\Adobe\\Acrobat Reader\\9.0\\Preferences");
+                    readerKey = rootKey.OpenSubKey("9.0\\Preferences");
                 }
                 else if (version == 10)
                 {
-                    readerKey = rootKey.OpenSubKey("SOFTWARE\\Adobe\\Acrobat Reader\\10.0\\Preferences");
+                    readerKey = rootKey.OpenSubKey("10.0\\Preferences");
                 }
                 else if (version == 11)
                 {
-                    readerKey = rootKey.OpenSubKey("SOFTWARE\\Adobe\\Acrobat Reader\\11.0\\Preferences");
+                    readerKey = rootKey.OpenSubKey("11.0\\Preferences");
                 }
                 else if (version == 12)
                 {
@@ -141,19 +141,19 @@ namespace quabeRia.Model
 
                 if (version == 8)
                 {
-                    readerKey = rootKey.OpenSubKey("SOFTWARE\\Adobe\\Acrobat Reader\\8.0\\Preferences", true);
+                    readerKey = rootKey.OpenSubKey("8.0\\Preferences", true);
                 }
                 else if (version == 9)
                 {
-                    readerKey = rootKey.OpenSubKey("SOFTWARE\\Adobe\\Acrobat Reader\\9.0\\Preferences", true);
+                    readerKey = rootKey.OpenSubKey("9.0\\Preferences", true);
                 }
                 else if (version == 10)
                 {
-                    readerKey = rootKey.OpenSubKey("SOFTWARE\\Adobe\\Acrobat Reader\\10.0\\Preferences", true);
+                    readerKey = rootKey.OpenSubKey("10.0\\Preferences", true);
                 }
                 else if (version == 11)
                 {
-                    readerKey = rootKey.OpenSubKey("SOFTWARE\\Adobe\\Acrobat Reader\\11.0\\Preferences", true);
+                    readerKey = rootKey.OpenSubKey("11.0\\Preferences", true);
                 }
                 else if (version == 12)
                 {

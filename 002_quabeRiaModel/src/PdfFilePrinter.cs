@@ -149,7 +149,7 @@ namespace quabeRia.Model
                 pInfo.FileName = _adobeReaderPath;
 
                 //You can set different parameters for the argument
-                string argument = string.Format(@"/n /t ""{0}""",
+                string argument = string.Format(@"/n /t ""{0}"" ""{1}""",
                                                 _fileName,
                                                 _printerName
                                                );

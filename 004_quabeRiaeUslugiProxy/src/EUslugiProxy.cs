@@ -78,7 +78,12 @@ namespace quabeRia.eUslugiProxy
         private string HashSha1(string value)
         {
             var bytes = Encoding.UTF8.GetBytes(value);
-            return Convert.ToBase64String(_sha1.ComputeHash(bytes));
+            // LogUsage runs on several thread-pool threads at once, and SHA1Managed is not
+            // thread-safe, so one value is hashed at a time.
+            lock (_sha1)
+            {
+                return Convert.ToBase64String(_sha1.ComputeHash(bytes));
+            }
         }
 
         #endregion

@@ -86,6 +86,9 @@ namespace quabeRia.Tests
             Assert.Equal(0, numbers.GetValueFromImport(""));
             Assert.Equal("Nie", numbers.GetValueFormattedForDisplay(2));
             Assert.Equal("2", numbers.GetValueForImport(2));
+            Assert.True(numbers.Validate(numbers.GetValueFromImport("2")));
+            Assert.True(numbers.Validate("2"));
+            Assert.False(numbers.Validate(numbers.GetValueFromImport("3")));
         }
 
         [Fact]

@@ -48,12 +48,19 @@ namespace quabeRia.Tests
         [Fact]
         public void PrintedDocumentsLandInTheSpool()
         {
-            printManager.PrintDeliveryNote(declaration, "Drukarka");
-            Assert.Equal(declaration.ReferenceNumber, ReadHeader(Directory.GetFiles(spool).Single())["IdentyfikatorDokumentu"].InnerText);
+            printManager.PrintDeliveryNote(declaration, "Drukarka biurowa");
+            Assert.Equal(declaration.ReferenceNumber, ReadHeader(Directory.GetFiles(Path.Combine(spool, "Drukarka biurowa")).Single())["IdentyfikatorDokumentu"].InnerText);
 
-            Directory.Delete(spool, true);
-            printManager.PritTaxDeclaration(new TestForm(false), new SignatureInformation { SignatureDate = DateTime.Now }, "Drukarka");
-            Assert.Equal("%PDF-1.4 licensed=False signed=True", File.ReadAllText(Directory.GetFiles(spool).Single()));
+            Registry.CurrentUser.CreateSubKey(@"Software\Adobe\Reader\10.0").Close();
+            try
+            {
+                printManager.PritTaxDeclaration(new TestForm(false), new SignatureInformation { SignatureDate = DateTime.Now }, "Drukarka 2");
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\Adobe");
+            }
+            Assert.Equal("%PDF-1.4 licensed=False signed=True", File.ReadAllText(Directory.GetFiles(Path.Combine(spool, "Drukarka 2")).Single()));
         }
 
         [Fact]
@@ -87,6 +94,12 @@ namespace quabeRia.Tests
                 Assert.True(config.HideDocumentMessageBar);
                 Assert.True(config.HideNoSaveWarning);
                 Assert.False(config.HighlightRequiredFields);
+
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\Adobe");
+                Registry.CurrentUser.CreateSubKey(@"Software\Adobe\Reader\11.0\Preferences").Close();
+                Assert.Equal(11, helper.GetReaderVersion());
+                helper.SaveReaderConfig(new AdobeReaderConfig { HighlightRequiredFields = true });
+                Assert.True(helper.GetReaderConfig().HighlightRequiredFields);
             }
             finally
             {

@@ -42,6 +42,17 @@ namespace quabeRia.TaxDeclarationFormContracts.DataTypes
 
 
         /// <summary>
+        /// Validates the value agains some business rules
+        /// </summary>
+        /// <param name="value">Value to verify</param>
+        /// <returns>True if value passes validation, otherwise false</returns>
+        public override bool Validate(object value)
+        {
+            // The int value is looked up by its text, as the options are stored. Null gives false.
+            return value != null && base.Validate(value.ToString());
+        }
+
+        /// <summary>
         /// Gets a text representation of value that will be used in export/import files
         /// </summary>
         /// <param name="value">Value</param>

@@ -79,7 +79,7 @@ namespace quabeRia.TaxDeclarationFormContracts.DataTypes
         /// </summary>
         /// <param name="value">Value to verify</param>
         /// <returns>True if value passes validation, otherwise false</returns>
-        public bool Validate(object value)
+        public virtual bool Validate(object value)
         {
             bool okay = false;
             try
