@@ -115,12 +115,13 @@ namespace quabeRia.Model
                     switch (__field.fieldtype)
                     {
                         case 'N':
-                            if (__fieldvalue.IndexOf('.') > -1)
+                            if (__field.fielddec > 0 || __fieldvalue.IndexOf('.') > -1)
                                 __col = new DataColumn(__field.fieldname, typeof(decimal));
                             else
-                                __col = new DataColumn(__field.fieldname, typeof(int));
+                                __col = new DataColumn(__field.fieldname, typeof(long));
                             break;
                         case 'C':
+                        default: // memo and other types are kept as their text
                             __col = new DataColumn(__field.fieldname, typeof(string));
                             break;
                         case 'T':
@@ -161,12 +162,13 @@ namespace quabeRia.Model
                                     if (__fieldvalue.IndexOf('.') > -1)
                                         __row[__fieldcnt] = decimal.Parse(__fieldvalue, CultureInfo.InvariantCulture);
                                     else
-                                        __row[__fieldcnt] = int.Parse(__fieldvalue);
+                                        __row[__fieldcnt] = long.Parse(__fieldvalue);
                                 else
                                     __row[__fieldcnt] = 0;
 
                                 break;
                             case 'C':
+                            default:
                                 __row[__fieldcnt] = encoding.GetString(__stream.ReadBytes(__field.fieldsize));
                                 break;
                             case 'D':
@@ -186,10 +188,11 @@ namespace quabeRia.Model
                             case 'T':
                                 __JulianDate = __stream.ReadInt32();
                                 __julianTicks = __stream.ReadInt32() * 10000L;
-                                __row[__fieldcnt] = JulianToDateTime(__JulianDate).AddTicks(__julianTicks);
+                                // An empty datetime is stored as zeros.
+                                __row[__fieldcnt] = __JulianDate == 0 ? (object)DBNull.Value : JulianToDateTime(__JulianDate).AddTicks(__julianTicks);
                                 break;
                             case 'L':
-                                if ('Y' == __stream.ReadByte()) __row[__fieldcnt] = true; else __row[__fieldcnt] = false;
+                                if ("YyTt".IndexOf((char)__stream.ReadByte()) > -1) __row[__fieldcnt] = true; else __row[__fieldcnt] = false;
                                 break;
                             case 'F':
                                 __fieldvalue = Encoding.ASCII.GetString(__stream.ReadBytes(__field.fieldsize));
@@ -237,6 +240,8 @@ namespace quabeRia.Model
                     __i++;
                 else if (__c == '.') //2E 46
                     __cntdot++;
+                else if (__c == '-' && __i == 0 && __cntdot == 0) // leading minus sign
+                    continue;
                 else if (__c == ' ') //20 32
                     __cntblank++;
                 else

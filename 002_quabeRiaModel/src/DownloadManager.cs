@@ -49,16 +49,19 @@ namespace quabeRia.Model
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(fileVersion.URL);
             request.AddRange(startPos);
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            // A server that ignores the range sends the whole file again.
+            if (response.StatusCode != HttpStatusCode.PartialContent)
+                startPos = 0;
 
             if (reporter != null)
             {
-                reporter.ReportStartWork((int)response.ContentLength);
+                reporter.ReportStartWork(startPos + (int)response.ContentLength);
                 reporter.ReportProgress(startPos);
             }
             Stream responseStream = response.GetResponseStream();
             try
             {
-                FileStream writeStream = new FileStream(downloadUpdateFile.FullName, FileMode.Append, FileAccess.Write);
+                FileStream writeStream = new FileStream(downloadUpdateFile.FullName, startPos > 0 ? FileMode.Append : FileMode.Create, FileAccess.Write);
                 try
                 {
                     int bytesRead = responseStream.Read(buffer, 0, buffer.Length);

@@ -18,7 +18,7 @@ namespace quabeRia.Model
             }
             else
             {
-                throw new ArithmeticException("Nieznany typ pliku!");
+                throw new NotSupportedException("Nieznany typ pliku!");
             }
 		}
 	}

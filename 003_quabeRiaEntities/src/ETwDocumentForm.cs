@@ -145,12 +145,12 @@ namespace quabeRia.Entities
         public string FormSystemCodeAndVersion
         {
             // Returns null when FormSystemCode is null, and just FormSystemCode when SchemaVersion
-            // is null or empty. Example: "PIT-37" with "17" gives "PIT-37(17".
+            // is null or empty. Example: "PIT-37" with "17" gives "PIT-37(17)".
             get
             {
                 string formCodeAndVersion = this.FormSystemCode;
                 if (formCodeAndVersion != null && !string.IsNullOrEmpty(this.SchemaVersion))
-                    formCodeAndVersion = formCodeAndVersion + "(" + this.SchemaVersion;
+                    formCodeAndVersion = formCodeAndVersion + "(" + this.SchemaVersion + ")";
                 return formCodeAndVersion;
             }
         }

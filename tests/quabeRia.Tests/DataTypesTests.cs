@@ -17,6 +17,7 @@ namespace quabeRia.Tests
             Assert.Equal(expected, date.GetValueFromImport("05/01/2020"));
             Assert.Equal(expected, date.GetValueFromImport(" 5.01.2020"));
             Assert.Equal(expected, date.GetValueFromImport("20200105"));
+            Assert.Equal(expected, date.GetValueFromImport("05.01.20"));
             Assert.Equal(DateTime.MinValue, date.GetValueFromImport("brak daty"));
             Assert.Equal("2020.01.05", date.GetValueForImport(expected));
             Assert.Equal("2020-01-05", date.GetValueFormattedForDisplay(expected));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -103,8 +104,28 @@ namespace quabeRia.Tests
             new DownloadManager().DownloadFile(version, target, reporter);
 
             Assert.Equal(content, File.ReadAllBytes(target));
-            Assert.Equal(6000, reporter.Total);
+            Assert.Equal(10000, reporter.Total);
+            Assert.Equal(10000, reporter.Progress.Sum());
             Assert.False(File.Exists(target + ".tupd"));
+
+            // A server that ignores the range sends the whole file, which replaces the part.
+            File.WriteAllBytes(target + ".tupd", content.Take(4000).ToArray());
+            File.WriteAllText(target + ".ver", "2.1");
+            using (HttpListener whole = new HttpListener())
+            {
+                whole.Prefixes.Add("http://127.0.0.1:" + (Port + 1) + "/");
+                whole.Start();
+                whole.BeginGetContext(result =>
+                {
+                    HttpListenerResponse response = whole.EndGetContext(result).Response;
+                    response.OutputStream.Write(content, 0, content.Length);
+                    response.Close();
+                }, null);
+
+                new DownloadManager().DownloadFile(new FileVersionInformation { Version = version.Version, URL = "http://127.0.0.1:" + (Port + 1) + "/setup.exe" }, target, null);
+            }
+
+            Assert.Equal(content, File.ReadAllBytes(target));
         }
 
         [Fact]

@@ -27,6 +27,12 @@ namespace quabeRia.Tests
         }
 
         [Fact]
+        public void FormSystemCodeEnclosesItsVersion()
+        {
+            Assert.Equal("PIT-37(17)", new ETwDocumentForm { FormSystemCode = "PIT-37", SchemaVersion = "17" }.FormSystemCodeAndVersion);
+        }
+
+        [Fact]
         public void DateFromDateToIncludesBothEnds()
         {
             DateFromDateTo period = new DateFromDateTo(new DateTime(2020, 1, 1), new DateTime(2020, 1, 31));

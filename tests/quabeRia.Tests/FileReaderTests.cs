@@ -40,9 +40,18 @@ namespace quabeRia.Tests
         }
 
         [Fact]
+        public void DbfFieldsKeepTheirTypesAndValues()
+        {
+            var table = DBFParser.ReadDBF(TestPaths.Data("pola.dbf"), Encoding.GetEncoding(1250));
+
+            Assert.Equal(new object[] { "Pierwszy  ", "         1", 12m, 5000000000L, true, DBNull.Value }, table.Rows[0].ItemArray);
+            Assert.Equal(new object[] { "Drugi     ", "          ", -3.75m, -7L, false, new DateTime(2021, 3, 15, 12, 30, 0) }, table.Rows[1].ItemArray);
+        }
+
+        [Fact]
         public void UnknownExtensionIsRefused()
         {
-            Assert.Equal("Nieznany typ pliku!", Assert.Throws<ArithmeticException>(() => FileReaderFactory.GetFileReader(".xls")).Message);
+            Assert.Equal("Nieznany typ pliku!", Assert.Throws<NotSupportedException>(() => FileReaderFactory.GetFileReader(".xls")).Message);
         }
     }
 }

@@ -100,8 +100,8 @@ namespace quabeRia.TaxDeclarationFormContracts.DataTypes
             // DateTime.MinValue is returned, not an error.
             if (!TryParseExact(val, "yyyy.MM.dd", out result))
                 if (!TryParseExact(val, "dd.MM.yyyy", out result))
-                    if (!TryParseExact(val, "yy.MM.dd", out result))
-                        if (!TryParseExact(val, "dd.MM.yy", out result))
+                    if (!TryParseExact(val, "dd.MM.yy", out result))
+                        if (!TryParseExact(val, "yy.MM.dd", out result))
                             if (!TryParseExact(val, "yyyyMMdd", out result))
                                 DateTime.TryParse(value, out result);
             return result;
