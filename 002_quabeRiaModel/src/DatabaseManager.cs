@@ -54,8 +54,8 @@ namespace quabeRia.Model
         /// <summary>
         /// Forms, Data and PIT-11 are dropped and created again here, and Latest is dropped, so
         /// rows in those tables do not survive this step. TaxOffices is created only when absent.
-        /// The constraint additions check for existing constraints first, so they do not fail on
-        /// tables that already have them.
+        /// The constraint additions check for existing constraints first (for a default, any default
+        /// of the column), so they do not fail on tables that already have them.
         /// </summary>
         private readonly string[] commandsInEverySql = {
                  @"
@@ -111,19 +111,15 @@ namespace quabeRia.Model
                    ALTER TABLE dbo.Forms 
                     ADD CONSTRAINT PK_Forms PRIMARY KEY NONCLUSTERED (ID)",
                  @"IF NOT EXISTS ( SELECT  *
-                              FROM    INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE c
-                              WHERE   TABLE_CATALOG = DB_NAME() AND
-                                      TABLE_SCHEMA = 'dbo' AND
-                                      TABLE_NAME = 'Forms' AND
-                                      CONSTRAINT_NAME = 'DF_Forms_DateAdd' )
+                              FROM    sys.default_constraints
+                              WHERE   parent_object_id = OBJECT_ID('dbo.Forms') AND
+                                      COL_NAME(parent_object_id, parent_column_id) = 'DateAdd' )
                   ALTER TABLE dbo.Forms 
                     ADD CONSTRAINT DF_Forms_DateAdd DEFAULT (GETDATE()) FOR DateAdd",
                 @"IF NOT EXISTS ( SELECT  *
-                              FROM    INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE c
-                              WHERE   TABLE_CATALOG = DB_NAME() AND
-                                      TABLE_SCHEMA = 'dbo' AND
-                                      TABLE_NAME = 'Data' AND
-                                      CONSTRAINT_NAME = 'DF_Data_DateAdd' )
+                              FROM    sys.default_constraints
+                              WHERE   parent_object_id = OBJECT_ID('dbo.Data') AND
+                                      COL_NAME(parent_object_id, parent_column_id) = 'DateAdd' )
                   ALTER TABLE dbo.Data 
                     ADD CONSTRAINT DF_Data_DateAdd DEFAULT (GETDATE()) FOR DateAdd" ,
                  @"IF NOT EXISTS ( SELECT  *
@@ -163,20 +159,17 @@ namespace quabeRia.Model
                                       TABLE_NAME = 'PIT-11' AND
                                       CONSTRAINT_NAME = 'PK_PIT-11' )
                    ALTER TABLE dbo.[PIT-11] 
-                    ADD CONSTRAINT PK_PIT-11 PRIMARY KEY NONCLUSTERED (ID)",
+                    ADD CONSTRAINT [PK_PIT-11] PRIMARY KEY NONCLUSTERED (ID)",
                  @"IF NOT EXISTS ( SELECT  *
-                              FROM    INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE c
-                              WHERE   TABLE_CATALOG = DB_NAME() AND
-                                      TABLE_SCHEMA = 'dbo' AND
-                                      TABLE_NAME = 'PIT-11' AND
-                                      CONSTRAINT_NAME = 'DF_PIT-11_DateAdd' )
+                              FROM    sys.default_constraints
+                              WHERE   parent_object_id = OBJECT_ID('dbo.[PIT-11]') AND
+                                      COL_NAME(parent_object_id, parent_column_id) = 'DateAdd' )
                    ALTER TABLE dbo.[PIT-11] 
-                    ADD CONSTRAINT DF_PIT-11_DateAdd DEFAULT (GETDATE()) FOR DateAdd"
+                    ADD CONSTRAINT [DF_PIT-11_DateAdd] DEFAULT (GETDATE()) FOR DateAdd"
                  };
 
         /// <summary>
-        /// The ADD of createdDocumentVerion has no existence check, unlike the CCC creation before
-        /// it. If it throws, the whole step's transaction is not committed.
+        /// Both check first, since the 1.0 step already creates PIT-11 with createdDocumentVerion.
         /// </summary>
         private readonly string[] commandsToV21 = {
                   @"IF not EXISTS ( SELECT  *
@@ -184,7 +177,10 @@ namespace quabeRia.Model
               WHERE   TABLE_NAME = 'CCC')
                        create table CCC ( ID int, PITMemory ntext, PITAttachment varbinary(max) )",
 
-                  @"ALTER TABLE [dbo].[PIT-11] ADD createdDocumentVerion NVARCHAR(50) NULL"
+                  @"IF NOT EXISTS ( SELECT  *
+              FROM    INFORMATION_SCHEMA.COLUMNS
+              WHERE   TABLE_NAME = 'PIT-11' and COLUMN_NAME='createdDocumentVerion')
+                   ALTER TABLE [dbo].[PIT-11] ADD createdDocumentVerion NVARCHAR(50) NULL"
                  };
 
         /// <summary>
@@ -348,29 +344,29 @@ namespace quabeRia.Model
         /// </summary>
         private readonly string[] commandsToV29 =
         {
-            @"""IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = '%tableSchema%' AND TABLE_NAME = 'PIT-11' AND  COLUMN_NAME = 'PITAttachment' )
+            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = DB_NAME() AND TABLE_NAME = 'PIT-11' AND  COLUMN_NAME = 'PITAttachment' )
 	                ALTER TABLE [dbo].[PIT-11] ADD [PITAttachment] VARBINARY (max) SPARSE NULL;
                     ELSE
-                    UPDATE ""[PIT-11]"" SET ""PITAttachment"" = NULL WHERE ""PITAttachment"" IS NOT NULL;
+                    UPDATE [dbo].[PIT-11] SET PITAttachment = NULL WHERE PITAttachment IS NOT NULL;
                     ALTER TABLE [dbo].[PIT-11] ALTER COLUMN [PITAttachment] [varbinary](max) SPARSE NULL; ",
-            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = '%tableSchema%' AND TABLE_NAME = 'PIT-11' AND COLUMN_NAME = 'M30A' ) 
+            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = DB_NAME() AND TABLE_NAME = 'PIT-11' AND COLUMN_NAME = 'M30A' ) 
                     ALTER TABLE [dbo].[PIT-11] ADD [M30A] BIT NULL;
                     ELSE 
                     UPDATE [dbo].[PIT-11] SET M30A = NULL where M30A is not null;
                     ALTER TABLE [dbo].[PIT-11] ALTER COLUMN [M30A] BIT GENERATED ALWAYS AS (CASE WHEN M30 = 0 THEN convert(BIT, '0') WHEN M30 > 0 THEN CONVERT(BIT, '1') ELSE NULL END) PERSISTED; ",
-            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = '%tableSchema%' AND TABLE_NAME = 'PIT-11' AND COLUMN_NAME = 'M40StopAProgramu' )
+            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = DB_NAME() AND TABLE_NAME = 'PIT-11' AND COLUMN_NAME = 'M40StopAProgramu' )
                 ALTER TABLE [dbo].[PIT-11] ADD [M40StopAProgramu] NUMERIC (12, 2) NULL;
                 ELSE 
                     UPDATE [dbo].[PIT-11] SET M40StopAProgramu = NULL where M40StopAProgramu is not null;
                 ALTER TABLE [dbo].[PIT-11] ALTER COLUMN [M40StopAProgramu]
                     AS CASE WHEN M40 < 0 THEN  - M40 ELSE 0 END PERSISTED; ",
-            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = '%tableSchema%' AND TABLE_NAME = 'PIT-11' AND COLUMN_NAME = 'M40StopATrumExpress'
+            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = DB_NAME() AND TABLE_NAME = 'PIT-11' AND COLUMN_NAME = 'M40StopATrumExpress'
                                                                                                             AND DATA_TYPE = 'NUMERIC')
                     ALTER TABLE [dbo].[PIT-11] ADD [M40StopATrumExpress]  NUMERIC (12, 2) NULL;
                     ELSE 
                     UPDATE [dbo].[PIT-11] SET M40StopATrumExpress  = NULL where M40StopATrumExpress is not null;
                 ALTER TABLE [dbo].[PIT-11] ALTER COLUMN  [M40StopATrumExpress] NUMERIC (12, 2) GENERATED ALWAYS AS (CASE WHEN M40 > 0 THEN M40 ELSE 0 END) PERSISTED;",
-            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = '%tableSchema%' AND TABLE_NAME = 'PIT-11' AND COLUMN_NAME = 'M40StopATrumExpress'
+            @"IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'dbo' AND TABLE_CATALOG = DB_NAME() AND TABLE_NAME = 'PIT-11' AND COLUMN_NAME = 'M40StopATrumExpress'
                                                                                                             AND DATA_TYPE = 'int')
                     ALTER TABLE [dbo].[PIT-11] ADD [M40StopATrumExpress]  NUMERIC (12, 2) NULL;
                     ELSE 
@@ -473,10 +469,9 @@ namespace quabeRia.Model
 
                         try
                         {
-                            // Adds up the row counts of Data, Forms and PIT-11. The result is true
-                            // only when the total is exactly 1; a missing table makes the query
-                            // throw and gives false.
-                            var command = new SqlCommand("SELECT ( SELECT COUNT(*) FROM ( SELECT V2=1  FROM [dbo].[Data])X)+( SELECT COUNT(*) FROM ( SELECT V2=1  FROM [dbo].[Forms])X)+( SELECT COUNT(*) FROM ( SELECT V2=1  FROM [dbo].[PIT-11])X)", conn);
+                            // Gives 1 only when Data, Forms and PIT-11 all exist, and no row
+                            // otherwise.
+                            var command = new SqlCommand("SELECT 1 WHERE OBJECT_ID('dbo.Data') IS NOT NULL AND OBJECT_ID('dbo.Forms') IS NOT NULL AND OBJECT_ID('dbo.[PIT-11]') IS NOT NULL", conn);
 
                             if (Convert.ToInt32(command.ExecuteScalar()) != 1)
                                 result = false; //Nie ma tabeli Data
@@ -521,8 +516,9 @@ IF NOT EXISTS ( SELECT  *
 
         /// <summary>
         /// Returns the "ver" of row id 1, parsed with invariant culture so that "2.5" reads the
-        /// same under any locale. A failed query, a NULL value or an unparseable text gives 1.0. A
-        /// failure to open the connection is not caught and propagates.
+        /// same under any locale. A database without the Version table or its row gives 1.0. A
+        /// failed query, a NULL value or an unparseable text throws, as does a failure to open
+        /// the connection.
         /// </summary>
         public decimal GetDbVersion(DatabaseConnectionType type, string connectionString)
         {
@@ -551,16 +547,13 @@ IF NOT EXISTS ( SELECT  *
                 System.Data.IDbCommand command;
 
                 command = conn.CreateCommand();
-                command.CommandText = "select ver from dbo.[Version] where id=1";
+                command.CommandText = "IF OBJECT_ID('dbo.[Version]') IS NOT NULL select ver from dbo.[Version] where id=1";
 
                 conn.Open();
-                try
+                object version = command.ExecuteScalar();
+                if (version != null)
                 {
-                    returnValue = decimal.Parse(
-                        (string)command.ExecuteScalar(), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
-                }
-                catch
-                {
+                    returnValue = Convert.ToDecimal(version, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                 }
 
             }
@@ -629,10 +622,28 @@ IF NOT EXISTS ( SELECT  *
         }
 
         /// <summary>
+        /// Writes the version a step has reached into row id 1 of the Version table, creating the
+        /// table or the row when missing, inside the step's transaction.
+        /// </summary>
+        private static void SetDbVersion(IDbCommand command, decimal version)
+        {
+            command.CommandText = "IF OBJECT_ID('dbo.[Version]') IS NULL" + Global.MainDataTable;
+            command.ExecuteNonQuery();
+
+            command.CommandText = @"UPDATE dbo.[Version] SET ver = @ver WHERE id = 1
+                IF @@ROWCOUNT = 0 INSERT INTO dbo.[Version] (id, ver) VALUES (1, @ver)";
+            IDbDataParameter parameter = command.CreateParameter();
+            parameter.ParameterName = "@ver";
+            parameter.Value = version.ToString(CultureInfo.InvariantCulture);
+            command.Parameters.Add(parameter);
+            command.ExecuteNonQuery();
+        }
+
+        /// <summary>
         /// Every update step follows the same pattern. All commands run in one transaction, the
         /// first failing command stops the step, and the error is rethrown as DataException with
-        /// the original as inner exception. Uncommitted work is not kept when the connection is
-        /// disposed.
+        /// the original as inner exception. Each step writes the version it reaches before it
+        /// commits. Uncommitted work is not kept when the connection is disposed.
         /// </summary>
         private void Update_PreviousVersion_To_V20(DatabaseConnectionType type, string connectionString)
         {
@@ -666,6 +677,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.0m);
                     transaction.Commit();
 
                 }
@@ -714,6 +726,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.1m);
                     transaction.Commit();
 
                 }
@@ -756,6 +769,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.2m);
                     transaction.Commit();
 
                 }
@@ -798,6 +812,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.3m);
                     transaction.Commit();
 
                 }
@@ -843,6 +858,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.4m);
                     transaction.Commit();
 
                 }
@@ -888,6 +904,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.5m);
                     transaction.Commit();
 
                 }
@@ -933,6 +950,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.6m);
                     transaction.Commit();
 
                 }
@@ -978,6 +996,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.7m);
                     transaction.Commit();
 
                 }
@@ -1023,6 +1042,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.8m);
                     transaction.Commit();
 
                 }
@@ -1068,6 +1088,7 @@ IF NOT EXISTS ( SELECT  *
                         command.ExecuteNonQuery();
                     }
 
+                    SetDbVersion(command, 2.9m);
                     transaction.Commit();
 
                 }

@@ -43,18 +43,29 @@ namespace quabeRia.Model
             // Pobierz wartoœæ w³aœciwoœci CERT_KEY_PROV_INFO_PROP_ID
             int cbData = 0;
 
-            Crypto.CertGetCertificateContextProperty(
+            if (!Crypto.CertGetCertificateContextProperty(
                                     pCertContext,
                                     Crypto.CertDataProperty.CERT_KEY_PROV_INFO_PROP_ID,
                                     IntPtr.Zero,
-                                    ref cbData);
+                                    ref cbData))
+            {
+                Win32Exception exception = new Win32Exception(Marshal.GetLastWin32Error());
+                logger.LogException(exception, "CertGetCertificateContextProperty: ");
+                return IntPtr.Zero;
+            }
 
             IntPtr providerInfoPtr = Marshal.AllocHGlobal(cbData);
-            Crypto.CertGetCertificateContextProperty(
+            if (!Crypto.CertGetCertificateContextProperty(
                                     pCertContext,
                                     Crypto.CertDataProperty.CERT_KEY_PROV_INFO_PROP_ID,
                                     providerInfoPtr,
-                                    ref cbData);
+                                    ref cbData))
+            {
+                Win32Exception exception = new Win32Exception(Marshal.GetLastWin32Error());
+                Marshal.FreeHGlobal(providerInfoPtr);
+                logger.LogException(exception, "CertGetCertificateContextProperty: ");
+                return IntPtr.Zero;
+            }
 
             Crypto.CRYPT_KEY_PROV_INFO providerInfo = (Crypto.CRYPT_KEY_PROV_INFO)Marshal.PtrToStructure(providerInfoPtr, typeof(Crypto.CRYPT_KEY_PROV_INFO));
             Marshal.FreeHGlobal(providerInfoPtr);
@@ -72,7 +83,8 @@ namespace quabeRia.Model
 
             // Ustaw PINCODE od karty, tam gdzie to konieczne (PP_KEYEXCHANGE_PIN i PP_SIGNATURE_PIN)
             int keySpec = providerInfo.dwKeySpec;
-            byte[] password = new ASCIIEncoding().GetBytes(pinCode);
+            // The provider reads the PIN as a null-terminated string.
+            byte[] password = new ASCIIEncoding().GetBytes(pinCode + "\0");
             switch (keySpec)
             {
                 case Crypto.CExchange:

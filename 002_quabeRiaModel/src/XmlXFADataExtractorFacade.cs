@@ -81,7 +81,9 @@ namespace quabeRia.Model
                 Trace.WriteLine("Finding xml using CPU for process: " + processId);
                 // True only when the OS is x64 and the target is not running under WOW64, i.e. the
                 // target is a native 64-bit process.
-                bool is64BitProcess = IsWow64(Process.GetProcessById(processId));
+                bool is64BitProcess;
+                using (Process target = Process.GetProcessById(processId))
+                    is64BitProcess = IsWow64(target);
                 Trace.WriteLine("The process is " + (is64BitProcess ? "64bit": "32bit")
                     +" - choosing a process which will extract");
                 if (is64BitProcess)
@@ -119,7 +121,8 @@ namespace quabeRia.Model
         /// </summary>
         public XmlDocument GetXMLViaCPUBridge(int processId)
         {
-            var cpuApp = Process.Start(new ProcessStartInfo("CPU.exe", 
+            // Without the shell, the program is not looked up in the working directory.
+            var cpuApp = Process.Start(new ProcessStartInfo(Path.Combine(new FileInfo(Assembly.GetExecutingAssembly().Location).DirectoryName, "CPU.exe"), 
                 processId.ToString() + " " + buttonPlaceholderId)
             { 
                 WorkingDirectory =
@@ -145,6 +148,7 @@ namespace quabeRia.Model
             // The exit code is only logged. The result depends solely on whether the output
             // parses.
             int exitcode = cpuApp.ExitCode;
+            cpuApp.Dispose();
             Trace.WriteLine("CPU extract exited with code: " + exitcode.ToString() + " "
                 + (exitcode == 0 ? "(success)" : "(error)"));
             XmlDocument xmldoc = new XmlDocument();
