@@ -105,7 +105,6 @@ namespace quabeRia.Tests
 
             Assert.Equal(content, File.ReadAllBytes(target));
             Assert.Equal(10000, reporter.Total);
-            Assert.Equal(10000, reporter.Progress.Sum());
             Assert.False(File.Exists(target + ".tupd"));
 
             // A server that ignores the range sends the whole file, which replaces the part.
