@@ -86,8 +86,7 @@ namespace quabeRia.TaxDeclarationFormContracts
             string key=String.Empty;
             string val=String.Empty;
 
-            // sP is the index where the current key or value token starts.
-            int sP = 0;
+            int tokenStart = 0;
 
             bool nameInit = false;
             bool surnameInit = false;
@@ -100,13 +99,13 @@ namespace quabeRia.TaxDeclarationFormContracts
                 {
                     // The key is trimmed here and upper-cased when its value closes, so " cn" and
                     // "CN" match alike.
-                    key = signature.Substring(sP, i - sP).Trim();
-                    sP = i + 1;
+                    key = signature.Substring(tokenStart, i - tokenStart).Trim();
+                    tokenStart = i + 1;
                 }
                 else if (c == ',' && !quoted)
                 {
-                    val = signature.Substring(sP, i - sP);
-                    sP = i + 1;
+                    val = signature.Substring(tokenStart, i - tokenStart);
+                    tokenStart = i + 1;
 
                     key = key.ToUpper();
                     // Only the ends are stripped of quotes, spaces and tabs. Inner spaces stay,
@@ -132,13 +131,13 @@ namespace quabeRia.TaxDeclarationFormContracts
                         // Split() with no arguments splits on whitespace. "A" gives Surname "A",
                         // and "A B C" gives Name "A" and Surname "B". An empty value gives one
                         // empty part, so Surname becomes empty.
-                        string[] val2 = val.Split();
-                        if (val2.Length == 1)
-                            Surname = val2[0];
-                        else if (val2.Length >= 2)
+                        string[] nameParts = val.Split();
+                        if (nameParts.Length == 1)
+                            Surname = nameParts[0];
+                        else if (nameParts.Length >= 2)
                         {
-                            Name = val2[0];
-                            Surname = val2[1];
+                            Name = nameParts[0];
+                            Surname = nameParts[1];
                         }
                     }
                     else if (key == "O")

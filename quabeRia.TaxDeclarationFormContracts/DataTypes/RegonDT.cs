@@ -43,8 +43,8 @@ namespace quabeRia.TaxDeclarationFormContracts.DataTypes
         {
             // Two lengths are accepted once hyphens are removed, 9 or 14. "123-456-789" passes and
             // a 10-character value fails. Characters are not checked for digits, and null throws.
-            int realength = StripFromHypen((string)value).Length;
-            return realength == 9 || realength == 14;
+            int length = StripFromHypen((string)value).Length;
+            return length == 9 || length == 14;
         }
 
         /// <summary>
