@@ -6,9 +6,9 @@ namespace quabeRia.DataAccess.Contracts
 {
     public interface IEPuapDocumentRepository
     {
-        void AddEPuapDocument(EPuapDocument taxDeclaration);
+        void AddEPuapDocument(EPuapDocument ePuapDocument);
         EPuapDocument GetEPuapDocumentById(int id);
-        void UpdateEPuapDocument(EPuapDocument taxDeclaration);
+        void UpdateEPuapDocument(EPuapDocument ePuapDocument);
         void DeleteEPuapDocument(int id);
 
         List<EPuapDocumentSummary> GetEPuapDocumentsFromFolder(Folder folder, TaxPayer taxPayer);

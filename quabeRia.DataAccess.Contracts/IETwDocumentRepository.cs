@@ -6,13 +6,13 @@ namespace quabeRia.DataAccess.Contracts
 {
     public interface IETwDocumentRepository
     {
-        void AddETwDocument(ETwDocument taxDeclaration);
+        void AddETwDocument(ETwDocument eTwDocument);
         ETwDocument GetETwDocumentById(int id);
         /// <summary>
         /// Returns for one document the same summary type that the folder listing returns.
         /// </summary>
         ETwDocumentSummary GetETwDocumentSummaryById(int id);
-        void UpdateETwDocument(ETwDocument taxDeclaration);
+        void UpdateETwDocument(ETwDocument eTwDocument);
         void DeleteETwDocument(int id);
 
         List<ETwDocumentSummary> GetETwDocumentsFromFolder(Folder folder, TaxPayer taxPayer);

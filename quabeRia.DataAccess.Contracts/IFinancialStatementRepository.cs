@@ -5,10 +5,10 @@ namespace quabeRia.DataAccess.Contracts
 {
     public interface IFinancialStatementRepository
     {
-        void AddFinancialStatement(FinancialStatement taxDeclaration);
+        void AddFinancialStatement(FinancialStatement financialStatement);
         FinancialStatement GetFinancialStatementById(int id);
         FinancialStatementSummary GetFinancialStatementSummaryById(int id);        
-        void UpdateFinancialStatement(FinancialStatement taxDeclaration);
+        void UpdateFinancialStatement(FinancialStatement financialStatement);
         void DeleteFinancialStatement(int id);
 
 

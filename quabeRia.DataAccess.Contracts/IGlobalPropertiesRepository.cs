@@ -7,7 +7,7 @@ namespace quabeRia.DataAccess.Contracts
     {
         void Add(GlobalProperty property);
         void Delete(int id);
-        void Edit(GlobalProperty person);
+        void Edit(GlobalProperty property);
         List<GlobalProperty> GetAll(int? taxPayerId);
         GlobalProperty GetGlobalPropertyById(int id);
         /// <summary>

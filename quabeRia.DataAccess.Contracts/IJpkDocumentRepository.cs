@@ -6,13 +6,13 @@ namespace quabeRia.DataAccess.Contracts
 {
     public interface IJpkDocumentRepository
     {
-        void AddJpkDocument(JpkDocument taxDeclaration);
+        void AddJpkDocument(JpkDocument jpkDocument);
         JpkDocument GetJpkDocumentById(int id);
         /// <summary>
         /// Returns for one document the same summary type that the folder listing returns.
         /// </summary>
         JpkDocumentSummary GetJpkDocumentSummaryById(int id);
-        void UpdateJpkDocument(JpkDocument taxDeclaration);
+        void UpdateJpkDocument(JpkDocument jpkDocument);
         void DeleteJpkDocument(int id);
 
         List<JpkDocumentSummary> GetJpkDocumentsFromFolder(Folder folder, TaxPayer taxPayer);
