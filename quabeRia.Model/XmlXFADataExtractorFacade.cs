@@ -83,7 +83,7 @@ namespace quabeRia.Model
                 // target is a native 64-bit process.
                 bool is64BitProcess;
                 using (Process target = Process.GetProcessById(processId))
-                    is64BitProcess = IsWow64(target);
+                    is64BitProcess = Is64Bit(target);
                 Trace.WriteLine("The process is " + (is64BitProcess ? "64bit": "32bit")
                     +" - choosing a process which will extract");
                 if (is64BitProcess)
@@ -194,7 +194,7 @@ namespace quabeRia.Model
         /// <summary>
         /// Returns the IsWow64Process result. Gives false before XP or when the call fails.
         /// </summary>
-        private static bool Is64Bit(Process process)
+        private static bool IsWow64(Process process)
         {
             bool retVal;
 
@@ -214,9 +214,9 @@ namespace quabeRia.Model
             return retVal;
         }
 
-        private static bool IsWow64(Process process)
+        private static bool Is64Bit(Process process)
         {
-            return (GetPlatform() == Platform.X64) && (!Is64Bit(process));
+            return (GetPlatform() == Platform.X64) && (!IsWow64(process));
         }
     }
 }
