@@ -73,8 +73,7 @@ namespace quabeRia.Model
             // Pobierz uchwyt dostawcy kryptograficznego
             IntPtr provHandle = IntPtr.Zero;
 
-            // 64 means CRYPT_SILENT; see ...\winsdk\include\wincrypt.h
-            if (!Crypto.CryptAcquireContext(ref provHandle, providerInfo.pwszContainerName, providerInfo.pwszProvName, providerInfo.dwProvType, 0x40))
+            if (!Crypto.CryptAcquireContext(ref provHandle, providerInfo.pwszContainerName, providerInfo.pwszProvName, providerInfo.dwProvType, Crypto.CRYPT_SILENT))
             {
                 Win32Exception exception = new Win32Exception(Marshal.GetLastWin32Error());
                 logger.LogException(exception, "CryptAcquireContext: ");
