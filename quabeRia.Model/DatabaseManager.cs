@@ -49,7 +49,7 @@ namespace quabeRia.Model
         /// <summary>
         /// Version assumed when the Version row cannot be read or parsed.
         /// </summary>
-        private const decimal PreviousDbBersion = 1.0m;
+        private const decimal PreviousDbVersion = 1.0m;
 
         /// <summary>
         /// Forms, Data and PIT-11 are dropped and created again here, and Latest is dropped, so
@@ -539,7 +539,7 @@ IF NOT EXISTS ( SELECT  *
             }
 
             // Default value, for version of db without version table
-            decimal returnValue = DatabaseManager.PreviousDbBersion;
+            decimal returnValue = DatabaseManager.PreviousDbVersion;
 
             using (conn)
             {
@@ -571,7 +571,7 @@ IF NOT EXISTS ( SELECT  *
             // any step.
             while (dbVersion < LatestDbVersion)
             {
-                if (dbVersion == DatabaseManager.PreviousDbBersion)
+                if (dbVersion == DatabaseManager.PreviousDbVersion)
                 {
                     Update_PreviousVersion_To_V20(type, connectionString);
                 }
@@ -694,17 +694,17 @@ IF NOT EXISTS ( SELECT  *
         private void Update_V20_To_V21(DatabaseConnectionType type, string connectionString)
         {
             IDbConnection conn;
-            string[] commands_;
+            string[] commands;
 
             switch (type)
             {
                 case DatabaseConnectionType.BuiltIn:
                     conn = new SqlCeConnection(connectionString);
-                    commands_ = commandsToV21;
+                    commands = commandsToV21;
                     break;
                 case DatabaseConnectionType.SqlServer:
                     conn = new SqlConnection(connectionString);
-                    commands_ = commandsToV21;
+                    commands = commandsToV21;
                     break;
                 default:
                     throw new NotSupportedException(); //should never reach here
@@ -720,7 +720,7 @@ IF NOT EXISTS ( SELECT  *
                     IDbCommand command = conn.CreateCommand();
                     command.Transaction = transaction;
 
-                    foreach (string cmd in commands_)
+                    foreach (string cmd in commands)
                     {
                         command.CommandText = cmd;
                         command.ExecuteNonQuery();
