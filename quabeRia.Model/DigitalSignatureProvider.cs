@@ -58,9 +58,9 @@ namespace quabeRia.Model
             }
         }
 
-        public List<byte[]> SignDocuments(List<XmlDocument> xmlDocuments, X509Certificate2 certificate, string pinCode, IProgressReporter repoter)
+        public List<byte[]> SignDocuments(List<XmlDocument> xmlDocuments, X509Certificate2 certificate, string pinCode, IProgressReporter reporter)
         {
-            ProgressReportHelper.ReportStartWork(repoter, xmlDocuments.Count);
+            ProgressReportHelper.ReportStartWork(reporter, xmlDocuments.Count);
 
             List<byte[]> result = new List<byte[]>(xmlDocuments.Count);
 
@@ -72,7 +72,7 @@ namespace quabeRia.Model
             {
                 foreach (XmlDocument doc in xmlDocuments)
                 {
-                    ProgressReportHelper.ReportProgress(repoter);
+                    ProgressReportHelper.ReportProgress(reporter);
 
                     Exception exception = null;
                     byte[] signed = SignMessageDetach(doc, pCertContext, context, out exception);
@@ -130,7 +130,7 @@ namespace quabeRia.Model
                 ReleaseContext(context);
             }
 
-            ProgressReportHelper.ReportEndWork(repoter);
+            ProgressReportHelper.ReportEndWork(reporter);
 
             return result;
         }
@@ -195,7 +195,7 @@ namespace quabeRia.Model
             return SignMessageDetachXAdES(doc, pCertContext, context);
         }
 
-        private byte[] SignMessageDetach(XmlDocument doc, IntPtr pCertContext, DigitalSignatureContext context, bool useSHAfirst)
+        private byte[] SignMessageDetach(XmlDocument doc, IntPtr pCertContext, DigitalSignatureContext context, bool useSha256First)
         {
 
             byte[] message = null;
@@ -232,7 +232,7 @@ namespace quabeRia.Model
             signInfo.dwMsgEncodingType = Crypto.MY_ENCODING_TYPE;
 
             signInfo.pSigningCert = pCertContext;
-            if (useSHAfirst)
+            if (useSha256First)
             {
                 signInfo.HashAlgorithm.pszObjId = Crypto.oidSHA256;
             }
@@ -277,7 +277,7 @@ namespace quabeRia.Model
                                     null,
                                     ref pcbSignedBlob);
 
-            if (!success && useSHAfirst)
+            if (!success && useSha256First)
             {
                 // SHA-1 is ok, but blocking specific security algorithm 
                 // http://support.microsoft.com/kb/937124
