@@ -40,7 +40,7 @@ namespace quabeRia.Model
         {
             IntPtr pCertContext = certificate.Handle;
 
-            // Pobierz wartoœæ w³aœciwoœci CERT_KEY_PROV_INFO_PROP_ID
+            // Pobierz wartość właściwości CERT_KEY_PROV_INFO_PROP_ID
             int cbData = 0;
 
             if (!Crypto.CertGetCertificateContextProperty(

@@ -343,12 +343,12 @@ namespace quabeRia.Model
         }
 
         /// <summary>
-        /// Metoda zwraca domyœlny certyfikat u¿ytkownika (ten, którego nazwa zosta³a
+        /// Metoda zwraca domyślny certyfikat użytkownika (ten, którego nazwa została
         /// wpisana w XML-u konfiguracji programu.
         /// </summary>
-        /// <returns>certyfikat lub null, jeœli ten, którego nazwa wpisana jest w konfigu
-        /// nie istnieje, lub nastêpuje b³¹d odczytu certyfikatu za uszkodzon¹ kart¹
-        /// inteligentn¹</returns>
+        /// <returns>certyfikat lub null, jeśli ten, którego nazwa wpisana jest w konfigu
+        /// nie istnieje, lub następuje błąd odczytu certyfikatu za uszkodzoną kartą
+        /// inteligentną</returns>
         public X509Certificate2 GetDefaultCertificate()
         {
             X509Certificate2 certificate = null;
@@ -388,13 +388,13 @@ namespace quabeRia.Model
         }
 
         /// <summary>
-        /// Metoda wyœwietla okno dialogowe, w którym u¿ytkownik mo¿e wybraæ certyfikat.
+        /// Metoda wyświetla okno dialogowe, w którym użytkownik może wybrać certyfikat.
         /// </summary>
-        /// <param name="windowTitle">tytu³ okna wyboru certyfikatu</param>
-        /// <param name="message">tekst opisuj¹cy sk¹d maj¹ pochodziæ  œrodki i co podpisaæ</param>
-        /// <param name="parentWindow">okno nadrzêdne - podawaæ this w kodzie WinForms/WPF</param>
-        /// <returns>wybrany certyfikat lub null gdy u¿ytkownik anulowa³ operacjê lub wyst¹pi³
-        /// b³¹d odczytu certyfikatu za uszkodzon¹ kart¹ inteligentn¹</returns>
+        /// <param name="windowTitle">tytuł okna wyboru certyfikatu</param>
+        /// <param name="message">tekst opisujący skąd mają pochodzić  środki i co podpisać</param>
+        /// <param name="parentWindow">okno nadrzędne - podawać this w kodzie WinForms/WPF</param>
+        /// <returns>wybrany certyfikat lub null gdy użytkownik anulował operację lub wystąpił
+        /// błąd odczytu certyfikatu za uszkodzoną kartą inteligentną</returns>
         public X509Certificate2 FindCertificateViaUI(string windowTitle, string message, IWin32Window parentWindow)
         {
             X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
