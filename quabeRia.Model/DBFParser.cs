@@ -70,7 +70,6 @@ namespace quabeRia.Model
 
         public static DataTable ReadDBF(string dbfFile, Encoding encoding)
         {
-            long startTicks = System.DateTime.Now.Ticks;
             // Our return value
             DataTable __outTable = new DataTable();
 
@@ -102,7 +101,7 @@ namespace quabeRia.Model
                 }
 
                 // Position stream after Fieldeescriptorterminator
-                ((System.IO.FileStream)__input.BaseStream).Seek(dbh.headersize + 1, System.IO.SeekOrigin.Begin);
+                __input.BaseStream.Seek(dbh.headersize + 1, System.IO.SeekOrigin.Begin);
 
                 // Read the first record to determine the column types
                 BinaryReader __stream = new BinaryReader(new MemoryStream(__input.ReadBytes(dbh.recordsize)));
@@ -141,7 +140,7 @@ namespace quabeRia.Model
                 }
 
                 // Position at the first record
-                ((System.IO.FileStream)__input.BaseStream).Seek(dbh.headersize, System.IO.SeekOrigin.Begin);
+                __input.BaseStream.Seek(dbh.headersize, System.IO.SeekOrigin.Begin);
 
                 // Prepare rows
                 for (int __record = 0; __record <= dbh.recordcount - 1; __record++)
@@ -210,15 +209,11 @@ namespace quabeRia.Model
                     __outTable.Rows.Add(__row);
                 }
             }
-            catch { throw; }
             finally
             {
                 if (__input != null)
                     __input.Close();
             }
-
-
-            long endTicks = System.DateTime.Now.Ticks;
 
             // Resulttable
             return __outTable;
