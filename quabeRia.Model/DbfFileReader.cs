@@ -53,7 +53,7 @@ namespace quabeRia.Model
 
         #endregion
 
-        #region Parserding Methods
+        #region Parsing Methods
 
         /// <summary>
         /// Metoda parsująca pliki z rozszerzeniem dbf
@@ -87,22 +87,22 @@ namespace quabeRia.Model
         /// <summary>
         /// Default and any unrecognised code page return the text unchanged.
         /// </summary>
-        private string ChangeEncoding(string polishiChar)
+        private string ChangeEncoding(string text)
         {
             string value;
             switch (currentCodePage)
             {
                 case CodePage.Default:
-                    value = polishiChar;
+                    value = text;
                     break;
                 case CodePage.Mazovia:
-                    value = Mazowia.MazToWin(polishiChar);
+                    value = Mazowia.MazToWin(text);
                     break;
                 case CodePage.Latin:
-                    value = Latin.LatToWin(polishiChar);
+                    value = Latin.LatToWin(text);
                     break;
                 default:
-                    value = polishiChar;
+                    value = text;
                     break;
             }
             return value;
