@@ -15,31 +15,31 @@ namespace quabeRia.Model
         {
             // Works on a deep copy so the declaration's stored delivery note is not modified.
             XmlDocument xmlDeliveryNote = (XmlDocument)declaration.DeliveryNote.CloneNode(true);
-            XmlElement nI = (XmlElement)xmlDeliveryNote.GetElementsByTagName("TNaglowek")[0];
-            XmlElement oldDT = null;
-            XmlNodeList DTnodes = xmlDeliveryNote.GetElementsByTagName("IdentyfikatorWiadomosci");
+            XmlElement header = (XmlElement)xmlDeliveryNote.GetElementsByTagName("TNaglowek")[0];
+            XmlElement oldIdentifier = null;
+            XmlNodeList identifierNodes = xmlDeliveryNote.GetElementsByTagName("IdentyfikatorWiadomosci");
             // The identifier is taken from IdentyfikatorWiadomosci if present exactly once,
             // otherwise from IdentyfikatorDokumentu; zero or several matches add nothing.
-            if (DTnodes.Count == 1)
+            if (identifierNodes.Count == 1)
             {
-                oldDT = (XmlElement)DTnodes[0];
+                oldIdentifier = (XmlElement)identifierNodes[0];
             }
             else
             {
-                DTnodes = xmlDeliveryNote.GetElementsByTagName("IdentyfikatorDokumentu");
-                if (DTnodes.Count == 1)
+                identifierNodes = xmlDeliveryNote.GetElementsByTagName("IdentyfikatorDokumentu");
+                if (identifierNodes.Count == 1)
                 {
-                    oldDT = (XmlElement)DTnodes[0];
+                    oldIdentifier = (XmlElement)identifierNodes[0];
                 }
             }
 
-            if (oldDT != null)
+            if (oldIdentifier != null)
             {
-                XmlElement newDT = xmlDeliveryNote.CreateElement("IdentyfikatorDokumentu");
-                newDT.InnerText = oldDT.InnerText;
+                XmlElement newIdentifier = xmlDeliveryNote.CreateElement("IdentyfikatorDokumentu");
+                newIdentifier.InnerText = oldIdentifier.InnerText;
                 // The identifier is appended as IdentyfikatorDokumentu under TNaglowek, the
                 // element the template reads.
-                nI.AppendChild(newDT);
+                header.AppendChild(newIdentifier);
             }
 
             if (xmlDeliveryNote.GetElementsByTagName("Uzytkownik").Count == 0)
@@ -48,7 +48,7 @@ namespace quabeRia.Model
                 node.InnerText = "1";
                 // Defaults Uzytkownik to "1" and puts it first because Podmiot is inserted after
                 // it below.
-                nI.InsertBefore(node, nI.FirstChild);
+                header.InsertBefore(node, header.FirstChild);
             }
 
             if (xmlDeliveryNote.GetElementsByTagName("Podmiot").Count == 0)
@@ -66,7 +66,7 @@ namespace quabeRia.Model
                 }
                 Podmiot.AppendChild(RodzajPodmiotu);
                 Podmiot.AppendChild(NIP);
-                nI.InsertAfter(Podmiot, nI.GetElementsByTagName("Uzytkownik")[0]);
+                header.InsertAfter(Podmiot, header.GetElementsByTagName("Uzytkownik")[0]);
             }
 
             // The returned file lives in the temp folder and is never deleted here.
@@ -77,7 +77,7 @@ namespace quabeRia.Model
 
             // The whole TNaglowek element replaces the XFA data, so only header data reaches the
             // printed receipt.
-            pdfStmpr.AcroFields.Xfa.DatasetsNode.ChildNodes[0].InnerXml = nI.OuterXml;
+            pdfStmpr.AcroFields.Xfa.DatasetsNode.ChildNodes[0].InnerXml = header.OuterXml;
             pdfStmpr.AcroFields.Xfa.Changed = true;
             // The stamper must close before the reader and before the file is returned, or the PDF
             // is incomplete.
