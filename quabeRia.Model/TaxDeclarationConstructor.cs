@@ -37,7 +37,7 @@ namespace quabeRia.Model
 
             taxDeclaration.XmlTaxDeclaration = taxDeclarationForm.XML;
             // Validity is stored at construction; any validation message marks the XML invalid.
-            taxDeclaration.IsXmlValid = (taxDeclarationForm.Validate().Length == 0) ? true : false;
+            taxDeclaration.IsXmlValid = taxDeclarationForm.Validate().Length == 0;
 
             return taxDeclaration;
         }
