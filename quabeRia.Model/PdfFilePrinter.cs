@@ -245,14 +245,14 @@ namespace quabeRia.Model
                 }
             }
 
-            Process[] pArr = Process.GetProcesses();
-            for (int tIndex = pArr.Length, i = 0; i < tIndex; i++)
+            Process[] processes = Process.GetProcesses();
+            for (int count = processes.Length, i = 0; i < count; i++)
             {
                 // Reading MainModule can throw for protected or exiting processes; those are
                 // skipped.
                 try
                 {
-                    Process p = pArr[i];
+                    Process p = processes[i];
                     // Adopts a running Reader only if its executable file name matches the
                     // configured path.
                     if (p.ProcessName.StartsWith("AcroRd32", StringComparison.CurrentCultureIgnoreCase)
